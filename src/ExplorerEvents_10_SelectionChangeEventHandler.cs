@@ -1,0 +1,4 @@
+namespace evdeza.company.outlook.addin
+{
+    public delegate void ExplorerEvents_10_SelectionChange();
+}

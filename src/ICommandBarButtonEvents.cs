@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace evdeza.company.outlook.addin
+{
+    [ComImport]
+    [Guid("000c0351-0000-0000-c000-000000000046")]
+    [TypeLibType((short)4304)]
+    public interface ICommandBarButtonEvents
+    {
+        [DispId(1)]
+        void Click(object ctrl, ref bool cancel);
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace evdeza.company.outlook.addin
+{
+    [ComImport]
+    [TypeLibType((short)4304)]
+    [Guid("00063078-0000-0000-C000-000000000046")]
+    public interface IExplorersEvents
+    {
+        [DispId(61441)]
+        void NewExplorer([In][MarshalAs(UnmanagedType.Interface)] object Explorer);
+    }
+}

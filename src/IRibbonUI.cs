@@ -1,0 +1,17 @@
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace evdeza.company.outlook.addin
+{
+    [ComImport]
+    [Guid("000C03A7-0000-0000-C000-000000000046")]
+    [TypeLibType((short)4160)]
+    public interface IRibbonUI
+    {
+        [DispId(1)]
+        void Invalidate();
+
+        [DispId(2)]
+        void InvalidateControl([In] [MarshalAs(UnmanagedType.BStr)] string ControlID);
+    }
+}
