@@ -1,4 +1,3 @@
-using System.Windows.Interop;
 using System.Drawing;
 using System.Drawing.Imaging;
 

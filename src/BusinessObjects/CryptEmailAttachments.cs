@@ -47,15 +47,15 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 				return false;
 			}
 
-			bool exists;
-			bool useDefaultPassword = OutlookUserProperties.GetBoolUserProperty(item, "UseDefaultPassword", out exists);
+			bool exists = false;
+			bool useDefaultPassword = OutlookUserProperties.GetBoolUserProperty(item, "UseDefaultPassword", ref exists);
 			bool askForPasswordOnEmailSend = RegistryUtility.GetAskForPasswordBeforeEmailSend(false);
 			string password = string.Empty;
 
 			if (!useDefaultPassword)
 			{
 				password = OutlookUserProperties.GetStringUserProperty(item, "EvdezaCompanyEncryptPassword",
-					out exists);
+					ref exists);
 			}
 
 			var mappedEmailPassword = EmailToPasswordMappingsHelper.Instance.GetEmailMappedPassword(item);
@@ -78,7 +78,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 				{
 					// If forceDefaultEncrypt == true that means we came from the CopyDefaultPassword() function - which ensures there's a default password.
 					password = OutlookUserProperties.GetStringUserProperty(item, "EvdezaCompanyEncryptPassword",
-						out exists);
+						ref exists);
 				}
 				else if (askForPasswordOnEmailSend)
 				{
@@ -331,13 +331,13 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 
 		private bool ConvertTextToPdf(string text, string pdfFileName)
 		{
-			Document doc = new Document(PageSize.LETTER);
+			Document doc = new Document(PageSize.Letter);
 			PdfWriter pdfWriter = PdfWriter.GetInstance(doc, new FileStream(pdfFileName, FileMode.Create));
 			doc.Open();
 
 			Paragraph para = new Paragraph();
 			para.SetLeading(0, 1.2f);
-			para.Add(text);
+			para.Add(new Chunk(text));
 
 			doc.Add(para);
 			doc.Close();

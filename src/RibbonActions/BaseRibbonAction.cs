@@ -24,52 +24,52 @@ namespace evdeza.company.outlook.addin.RibbonActions
             }
         }
 
-        public virtual void OnAction(Microsoft.Office.Core.IRibbonControl control)
+        public virtual void OnAction(IRibbonControl control)
         {
 
         }
 
-        public virtual void OnAction(Microsoft.Office.Core.IRibbonControl control, bool pressed)
+        public virtual void OnAction(IRibbonControl control, bool pressed)
         {
 
         }
 
-        public virtual void OnAction(Microsoft.Office.Core.IRibbonControl control, string selectedId)
+        public virtual void OnAction(IRibbonControl control, string selectedId)
         {
 
         }
 
-        public virtual void OnAction(Microsoft.Office.Core.IRibbonControl control, string selectedId, int selectedIndex)
+        public virtual void OnAction(IRibbonControl control, string selectedId, int selectedIndex)
         {
 
         }
 
-        public virtual string GetLabel(Microsoft.Office.Core.IRibbonControl control)
-        {
-            return null;
-        }
-
-        public virtual Bitmap GetImage(Microsoft.Office.Core.IRibbonControl control)
+        public virtual string GetLabel(IRibbonControl control)
         {
             return null;
         }
 
-        public virtual Bitmap GetItemImage(Microsoft.Office.Core.IRibbonControl control, int index)
+        public virtual Bitmap GetImage(IRibbonControl control)
         {
             return null;
         }
 
-        public virtual bool Enabled(Microsoft.Office.Core.IRibbonControl control)
+        public virtual Bitmap GetItemImage(IRibbonControl control, int index)
+        {
+            return null;
+        }
+
+        public virtual bool Enabled(IRibbonControl control)
         {
             return false;
         }
 
-        public virtual bool Pressed(Microsoft.Office.Core.IRibbonControl control)
+        public virtual bool Pressed(IRibbonControl control)
         {
             return false;
         }
 
-        public virtual string GetSelectedItemID(Microsoft.Office.Core.IRibbonControl control)
+        public virtual string GetSelectedItemID(IRibbonControl control)
         {
             return null;
         }

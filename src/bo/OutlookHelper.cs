@@ -1,4 +1,5 @@
 using evdeza.company.outlook.addin.shared;
+using evdeza.company.outlook.addin.Exceptions;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

@@ -8,7 +8,6 @@ using System.Net.Http.Headers;
 using evdeza.company.outlook.addin;
 using evdeza.company.outlook.addin.Utils;
 using addin = evdeza.company.outlook.addin;
-using evdeza.company.outlook.addin.Presentation.WPF.ServiceReferences.LicenseService;
 
 using evdeza.company.outlook.addin.Properties;
 using Microsoft.Win32;
@@ -17,7 +16,6 @@ using evdeza.company.outlook.addin.Presentation.WPF.MarkupExtensions;
 using evdeza.company.outlook.addin.BusinessObjects.Helpers;
 using evdeza.company.outlook.addin.BusinessObjects;
 using evdeza.company.outlook.addin.DataAccess.Repositories;
-using evdeza.company.outlook.addin.Presentation.WPF.ViewModels;
  
 namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
 {       

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Resources;
 using System.Threading;
-using System.Windows;
+using System.Windows.Forms;
 
 using evdeza.company.outlook.addin;
 using evdeza.company.outlook.addin.Utils;

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Net.Mail;
 using System.Windows.Forms;
  
-using evdeza.company.outlook.addin.Presentation.WPF.Views;
 using evdeza.company.outlook.addin.DataAccess;
 using evdeza.company.outlook.addin.DataAccess.Repositories;
 using evdeza.company.outlook.addin.Utils;
 using evdeza.company.outlook.addin.BusinessObjects;
-using evdeza.company.outlook.addin.Exceptions.EWSExceptions;
 using evdeza.company.outlook.addin.Exceptions;
 using evdeza.company.outlook.addin.BusinessObjects.Helpers;
 using evdeza.company.outlook.addin.Properties;

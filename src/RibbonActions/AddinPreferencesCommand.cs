@@ -1,14 +1,13 @@
 using System.Drawing;
-using evdeza.company.outlook.addin.actions;
 using evdeza.company.outlook.addin.ui;
 
-namespace evdeza.company.outlook.addin.actions
+namespace evdeza.company.outlook.addin.RibbonActions
 {
-    public class AddinEncryptPreferencesCommand : BaseAction
+    public class AddinPreferencesCommand : BaseRibbonAction
     {
-        static string ActionId = "EvdezaCompanyEncryptPreferencesCommand";
+        static string ActionId = "EvdezaEmailPreferencesCommand";
         
-        public AddinEncryptPreferencesCommand()
+        public AddinPreferencesCommand()
             :  base(ActionId)
         {
         }
@@ -17,6 +16,11 @@ namespace evdeza.company.outlook.addin.actions
         {
             EncryptPreferencesDlg pdlg = new EncryptPreferencesDlg();
             pdlg.ShowDialog();
+        }
+
+        public override string GetLabel(IRibbonControl control)
+        {
+            return Properties.Resources.Ribbon_PreferencesCommand_Label;
         }
 
         public override Bitmap GetImage(IRibbonControl control)

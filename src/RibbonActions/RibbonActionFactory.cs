@@ -2,28 +2,28 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace evdeza.company.outlook.addin.actions
+namespace evdeza.company.outlook.addin.RibbonActions
 {
 
 /**
  * Controler for actions handling
  */ 
-public sealed class ActionFactory
+public sealed class RibbonActionFactory
 {
-	public static ActionFactory GetInstance()
+	public static RibbonActionFactory GetInstance()
 	{
 		return Nested._helper;
 	}
 	
-	private Dictionary<string, BaseAction> _actions = new Dictionary<string, BaseAction>();
+	private Dictionary<string, BaseRibbonAction> _actions = new Dictionary<string, BaseRibbonAction>();
 	
-	public void RegisterAction(BaseAction action)
+	public void RegisterAction(BaseRibbonAction action)
 	{
 		if (!_actions.ContainsKey(action.ID))
 			_actions.Add(action.ID, action);
 	}
 	
-	public BaseAction GetAction(IRibbonControl control)
+	public BaseRibbonAction GetAction(IRibbonControl control)
 	{
         if (control != null)
         {
@@ -38,28 +38,28 @@ public sealed class ActionFactory
 	
 	public void OnAction(IRibbonControl control)
 	{
-		BaseAction action = this.GetAction(control);
+		BaseRibbonAction action = this.GetAction(control);
 		if (action != null)
 			action.OnAction(control);
 	}
 	
 	public void OnAction(IRibbonControl control, bool pressed)
 	{
-		BaseAction action = this.GetAction(control);
+		BaseRibbonAction action = this.GetAction(control);
 		if (action != null)
 			action.OnAction(control, pressed);
 	}
 	
     public void OnAction(IRibbonControl control, string selectedId, int selectedIndex)
     {
-        BaseAction action = this.GetAction(control);
+        BaseRibbonAction action = this.GetAction(control);
         if (action != null)
             action.OnAction(control, selectedId, selectedIndex);
     }
 	
 	public Bitmap GetImage(IRibbonControl control)
 	{
-		BaseAction action = this.GetAction(control);
+		BaseRibbonAction action = this.GetAction(control);
 		if (action != null)
 			return action.GetImage(control);
 		return null;
@@ -67,7 +67,7 @@ public sealed class ActionFactory
 	
 	public Bitmap GetItemImage(IRibbonControl control, int index)
 	{
-		BaseAction action = this.GetAction(control);
+		BaseRibbonAction action = this.GetAction(control);
 		if (action != null)
 			return action.GetItemImage(control, index);
 		return null;
@@ -75,7 +75,7 @@ public sealed class ActionFactory
 	
 	public Boolean Enabled(IRibbonControl control)
 	{
-		BaseAction action = this.GetAction(control);
+		BaseRibbonAction action = this.GetAction(control);
 		if (action != null)
 			return action.Enabled(control);
 		return false;
@@ -83,26 +83,34 @@ public sealed class ActionFactory
 	
 	public Boolean Pressed(IRibbonControl control)
 	{
-		BaseAction action = this.GetAction(control);
+		BaseRibbonAction action = this.GetAction(control);
 		if (action != null)
 			return action.Pressed(control);
 		return false;
 	}
 	
+    public String GetLabel(IRibbonControl control)
+    {
+        BaseRibbonAction action = this.GetAction(control);
+        if (action != null)
+            return action.GetLabel(control);
+        return null;
+    }
+
     public String GetSelectedItemID(IRibbonControl control)
     {
-        BaseAction action = this.GetAction(control);
+        BaseRibbonAction action = this.GetAction(control);
         if (action != null)
             return action.GetSelectedItemID(control);
         return null;
     }
 
-    public void OnItemSend(object Item, ref bool Cancel)
+    public void OnItemSend(object Item, bool forceDefaultEncrypt, ref bool Cancel)
     {
         foreach (var entry in _actions)
         {
-            BaseAction action = entry.Value;
-            action.OnItemSend(Item, ref Cancel);
+            BaseRibbonAction action = entry.Value;
+            action.OnItemSend(Item, forceDefaultEncrypt, ref Cancel);
         }
     }
 
@@ -114,7 +122,7 @@ public sealed class ActionFactory
 		static Nested()
 		{
 		}
-		internal static readonly ActionFactory _helper = new ActionFactory();
+		internal static readonly RibbonActionFactory _helper = new RibbonActionFactory();
 	}
 }
 

@@ -1,11 +1,11 @@
 using System.Drawing;
-using evdeza.company.outlook.addin.actions;
+using System.Windows.Forms;
 using evdeza.company.outlook.addin.ui;
-using evdeza.company.outlook.addin.shared;
+using evdeza.company.outlook.addin.Utils;
 
-namespace evdeza.company.outlook.addin.actions
+namespace evdeza.company.outlook.addin.RibbonActions
 {
-    public class AddinAttachmentSettingsCommand : BaseAction
+    public class AddinAttachmentSettingsCommand : BaseRibbonAction
     {
         static string ActionId = "EvdezaEmailAttachmentSettingsCommand";
 
@@ -17,12 +17,18 @@ namespace evdeza.company.outlook.addin.actions
         public override void OnAction(IRibbonControl control)
         {
             AttachmentSettingsDlg pdlg = new AttachmentSettingsDlg();
-            pdlg.ShowDialog();
+            if (pdlg.ShowDialog() == DialogResult.OK)
+                OutlookApplication.GetApplication()?.RibbonUI?.NativeRibbonUIObject?.InvalidateControl(ActionId);
+        }
+
+        public override string GetLabel(IRibbonControl control)
+        {
+            return Properties.Resources.Ribbon_AttachmentSettingsCommand_Label;
         }
 
         public override Bitmap GetImage(IRibbonControl control)
         {
-            if(Preferences.IsCryptAttachments())
+            if(RegistryUtility.IsCryptAttachments())
                 return global::evdeza.company.outlook.addin.Properties.Resources.CryptButtonImage2;
             else
                 return global::evdeza.company.outlook.addin.Properties.Resources.UncryptButtonImage;

@@ -1,23 +1,26 @@
 using System.Drawing;
-using evdeza.company.outlook.addin.actions;
-using evdeza.company.outlook.addin.bo;
-using evdeza.company.outlook.addin.shared;
-using System.Diagnostics;
+using evdeza.company.outlook.addin.ui;
 
-namespace evdeza.company.outlook.addin.actions
+namespace evdeza.company.outlook.addin.RibbonActions
 {
-    public class AddinAboutCommand : BaseAction
+    public class AddinHelpCommand : BaseRibbonAction
     {
-        static string ActionId = "EvdezaCompanyAboutCommand";
+        static string ActionId = "EvdezaEmailHelpCommand";
         
-        public AddinAboutCommand()
+        public AddinHelpCommand()
             :  base(ActionId)
         {
         }
 
         public override void OnAction(IRibbonControl control)
         {
-            Process.Start("https://vendor.example/#help-outlook.php");
+            HelpDlg dlg = new HelpDlg();
+            dlg.ShowDialog();
+        }
+
+        public override string GetLabel(IRibbonControl control)
+        {
+            return Properties.Resources.Ribbon_HelpCommand_Label;
         }
 
         public override Bitmap GetImage(IRibbonControl control)

@@ -1,0 +1,8 @@
+namespace shared
+{
+    public enum OlUserPropertyType
+    {
+        olText = 1,
+        olYesNo = 6
+    }
+}
