@@ -23,7 +23,8 @@ namespace evdeza.company.outlook.addin
 		public void Unadvise()
 		{
 			_connectionPoint.Unadvise(_sinkCookie);
-			Marshal.ReleaseComObject(_connectionPoint);
+			if (Marshal.IsComObject(_connectionPoint))
+				Marshal.ReleaseComObject(_connectionPoint);
 		}
 
 		protected virtual object GetEventObject()

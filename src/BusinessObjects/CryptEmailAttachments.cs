@@ -577,7 +577,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 					reader.Close();
 				});
 
-				if (doNotIncludeCover)
+				if (doNotIncludeCover || !(includeCoverAsFirstPage || includeCoverAsLastPage))
 				{
 					includeBody();
 				}

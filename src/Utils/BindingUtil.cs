@@ -26,7 +26,7 @@ namespace evdeza.company.outlook.addin.Utils
 			return binder.GetType().InvokeMember(property,
 												 BindingFlags.IgnoreCase | BindingFlags.DeclaredOnly
 												 | BindingFlags.Public | BindingFlags.NonPublic
-												 | BindingFlags.GetProperty, null, binder,
+												 | BindingFlags.GetProperty | BindingFlags.Instance, null, binder,
 												 args);
 		}
 
@@ -72,7 +72,7 @@ namespace evdeza.company.outlook.addin.Utils
 			binder.GetType().InvokeMember(property,
 										  BindingFlags.IgnoreCase | BindingFlags.DeclaredOnly
 										  | BindingFlags.Public | BindingFlags.NonPublic
-										  | BindingFlags.SetProperty, null, binder, args);
+										  | BindingFlags.SetProperty | BindingFlags.Instance, null, binder, args);
 		}
 
 		/// <summary>
@@ -106,7 +106,7 @@ namespace evdeza.company.outlook.addin.Utils
 			return binder.GetType().InvokeMember(property,
 												 BindingFlags.IgnoreCase | BindingFlags.DeclaredOnly
 												 | BindingFlags.Public | BindingFlags.NonPublic
-												 | BindingFlags.InvokeMethod, null, binder,
+												 | BindingFlags.InvokeMethod | BindingFlags.Instance, null, binder,
 												 args);
 		}
 

@@ -10,7 +10,7 @@ namespace evdeza.company.outlook.addin.shared
             if (property == null || string.Empty == property) return null;
             return binder.GetType().InvokeMember(property, BindingFlags.GetProperty |
                 BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly |
-                BindingFlags.IgnoreCase, null, binder, args);
+                BindingFlags.IgnoreCase | BindingFlags.Instance, null, binder, args);
         }
 
         public static object GetProperty(object binder, string property)
@@ -29,7 +29,7 @@ namespace evdeza.company.outlook.addin.shared
             if (property == null || string.Empty == property) return;
             binder.GetType().InvokeMember(property, BindingFlags.SetProperty |
                 BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly |
-                BindingFlags.IgnoreCase, null, binder, args);
+                BindingFlags.IgnoreCase | BindingFlags.Instance, null, binder, args);
         }
 
         public static void PutProperty(object binder, string property, object arg1)
@@ -43,7 +43,7 @@ namespace evdeza.company.outlook.addin.shared
             if (property == null || string.Empty == property) return null;
             return binder.GetType().InvokeMember(property, BindingFlags.InvokeMethod |
                 BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly |
-                BindingFlags.IgnoreCase, null, binder, args);
+                BindingFlags.IgnoreCase | BindingFlags.Instance, null, binder, args);
         }
 
         public static object InvokeMethod(object binder, string property)

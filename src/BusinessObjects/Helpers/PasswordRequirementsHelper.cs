@@ -198,7 +198,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
             {
                 return false;
             }
-            else if (RegistryUtility.IsPasswordRequirementsPunctuationsEnabled(false) && !password.Any(Char.IsPunctuation))
+            else if (RegistryUtility.IsPasswordRequirementsPunctuationsEnabled(false) && !password.Any(c => Char.IsPunctuation(c) || Char.IsSymbol(c)))
             {
                 return false;
             }
