@@ -9,7 +9,7 @@ namespace OutlookStub
 {
 	public static class LicenseServerStub
 	{
-		private static bool _started;
+		private static TcpListener _listener;
 
 		public static void StartFromEnvironment()
 		{
@@ -17,13 +17,23 @@ namespace OutlookStub
 				return;
 			lock (typeof(LicenseServerStub))
 			{
-				if (_started)
+				if (_listener != null)
 					return;
-				_started = true;
+				_listener = new TcpListener(IPAddress.Loopback, proxy.Port);
 			}
-			var listener = new TcpListener(IPAddress.Loopback, proxy.Port);
+			var listener = _listener;
 			listener.Start();
-			new Thread(() => { while (true) try { Answer(listener.AcceptTcpClient()); } catch (Exception) { } }) { IsBackground = true }.Start();
+			new Thread(() => { while (_listener == listener) try { Answer(listener.AcceptTcpClient()); } catch (Exception) { } }) { IsBackground = true }.Start();
+		}
+
+		/// <summary>Stops answering, so the licence server cannot be reached until the next start.</summary>
+		public static void Stop()
+		{
+			lock (typeof(LicenseServerStub))
+			{
+				_listener?.Stop();
+				_listener = null;
+			}
 		}
 
 		private static void Answer(TcpClient client)
