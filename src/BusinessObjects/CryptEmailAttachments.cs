@@ -332,7 +332,9 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 		private bool ConvertTextToPdf(string text, string pdfFileName)
 		{
 			Document doc = new Document(PageSize.Letter);
-			PdfWriter pdfWriter = PdfWriter.GetInstance(doc, new FileStream(pdfFileName, FileMode.Create));
+			// iTextSharp.LGPLv2.Core leaves the stream open when the document closes, so it is closed here.
+			FileStream pdfStream = new FileStream(pdfFileName, FileMode.Create);
+			PdfWriter pdfWriter = PdfWriter.GetInstance(doc, pdfStream);
 			doc.Open();
 
 			Paragraph para = new Paragraph();
@@ -341,6 +343,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 
 			doc.Add(para);
 			doc.Close();
+			pdfStream.Dispose();
 
 			return true;
 		}
@@ -512,9 +515,11 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 			// Merge body and attachments (in that order)
 
 			iTextSharp.text.Document attachmentsDoc = new iTextSharp.text.Document(PageSize.A4);
+			FileStream attachmentsStream = null, outputStream = null;
 			try
 			{
-				var attachmentPdfWriter = PdfWriter.GetInstance(attachmentsDoc, new FileStream(attachmentsDocName, FileMode.Create));
+				attachmentsStream = new FileStream(attachmentsDocName, FileMode.Create);
+				var attachmentPdfWriter = PdfWriter.GetInstance(attachmentsDoc, attachmentsStream);
 				attachmentsDoc.Open();
 
 				// No else block is needed because an empty email body is not possible - either an attachment or a body must be present ... surely :-)
@@ -543,6 +548,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 			finally
 			{
 				attachmentsDoc.Close();
+				attachmentsStream?.Dispose();
 			}
 
 			iTextSharp.text.Document oDoc = new iTextSharp.text.Document(PageSize.A4);
@@ -552,7 +558,8 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 
 			try
 			{
-				PdfCopy pdfMerger = new PdfCopy(oDoc, new FileStream(outputDocName, FileMode.Create));
+				outputStream = new FileStream(outputDocName, FileMode.Create);
+				PdfCopy pdfMerger = new PdfCopy(oDoc, outputStream);
 
 				oDoc.Open();
 
@@ -611,6 +618,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 			finally
 			{
 				oDoc.Close();
+				outputStream?.Dispose();
 			}
 
 			return outputDocName;

@@ -79,11 +79,8 @@ namespace Security.Tests
             RegistryUtility.SetEmailToPasswordMappingsPath(Temp);
             File("EmailToPasswordMappingsCsvFile.csv", System.Text.Encoding.UTF8.GetBytes("Email,Password,Note\nbob@example.com,pw,x\n"));
 
-            using (var dialogs = new Dialogs())
-            {
-                Assert.Empty(EmailToPasswordMappingsHelper.Instance.LoadEmailToPasswordMappingsFromCsvFile());
-                Assert.Contains("could not be read", dialogs.All);
-            }
+            Assert.Empty(EmailToPasswordMappingsHelper.Instance.LoadEmailToPasswordMappingsFromCsvFile());
+            Assert.Contains("could not be read", Dialogs.All);
         }
     }
 }

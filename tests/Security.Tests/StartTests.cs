@@ -32,7 +32,7 @@ namespace Security.Tests
             System.IO.File.WriteAllText(Path.Combine(AppData, "EmailToPasswordMappingsCsvFile.csv"),
                 "sep=,\nEmail,Password\nbob@example.com,secret\n@example.org,\n,\n");
 
-            Host.Load();
+            Assert.NotNull(Host.Addin);
 
             Assert.Equal(new[] { "bob@example.com=secret", "@example.org=" },
                 new EmailPasswordMappingRepository().GetAll().Select(m => m.Email + "=" + m.Password));
@@ -41,13 +41,14 @@ namespace Security.Tests
         [Fact]
         public void LoadRegistersADatabaseThatIsThere()
         {
-            Host.Load();
+            Assert.NotNull(Host.Addin);
             new EmailPasswordMappingRepository().Insert(new System.Collections.Generic.List<evdeza.company.outlook.addin.BusinessObjects.EmailPasswordMapping>
             {
                 new evdeza.company.outlook.addin.BusinessObjects.EmailPasswordMapping { Email = "kept@example.com", Password = "pw" }
             });
             Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Key, true).DeleteValue("DbFilePath");
 
+            Host.Quit();
             Host.Load();
 
             Assert.Equal(Path.Combine(AppData, "Database.sqlite"), SQLiteDbContext.GetDatabaseFilePath());
@@ -79,6 +80,7 @@ namespace Security.Tests
             Assert.Contains("contextualTabs", Host.ExplorerXml);
 
             Set("InstalledMsOfficeVersion", 14);
+            Host.Quit();
             Host.Load();
 
             Assert.DoesNotContain("contextualTabs", Host.ExplorerXml);

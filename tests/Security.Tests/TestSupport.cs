@@ -21,14 +21,14 @@ namespace Security.Tests
     /// </summary>
     public sealed class Dialogs : IDisposable
     {
-        private readonly Func<Form, bool> _answer;
+        public Func<Form, bool> Answer;
         private readonly System.Threading.Timer _timer;
         private readonly HashSet<Form> _seen = new HashSet<Form>();
         public readonly List<string> Texts = new List<string>();
 
         public Dialogs(Func<Form, bool> answer = null)
         {
-            _answer = answer ?? (form => false);
+            Answer = answer ?? (form => false);
             _timer = new System.Threading.Timer(Poll, null, 300, 300);
         }
 
@@ -46,7 +46,7 @@ namespace Security.Tests
                 {
                     lock (Texts)
                         Texts.Add(TextOf(form));
-                    if (!_answer(form))
+                    if (!Answer(form))
                         form.Close();
                 }));
             }
@@ -78,7 +78,7 @@ namespace Security.Tests
             return true;
         }
 
-        public static bool Answer(Form form, DialogResult result)
+        public static bool Result(Form form, DialogResult result)
         {
             form.DialogResult = result;
             return true;
@@ -95,6 +95,8 @@ namespace Security.Tests
     {
         public const string Key = @"Software\Evdeza.Email\Mail Encryption";
         public static readonly string AppData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Evdeza.Email");
+        /// <summary>Every dialog is answered (closed unless Answer says otherwise), so none can block a test.</summary>
+        protected readonly Dialogs Dialogs = new Dialogs();
         protected readonly string Temp = Path.Combine(Path.GetTempPath(), "security-tests", Guid.NewGuid().ToString("N"));
         private Host _host;
 
@@ -146,6 +148,7 @@ namespace Security.Tests
 
         public void Dispose()
         {
+            Dialogs.Dispose();
             if (_host?.Addin != null)
                 _host.Quit();
         }
