@@ -86,6 +86,23 @@ namespace Security.Tests
             }
         }
 
+        [Fact]
+        public void APdfThatAlreadyHasAPasswordIsSentAsItIs()
+        {
+            RegistryUtility.SetEncryptAttachmentsWithoutContainer(true);
+            var document = new PdfSharp.Pdf.PdfDocument();
+            document.AddPage();
+            document.SecuritySettings.UserPassword = "Other1!";
+            var path = System.IO.Path.Combine(Temp, "locked.pdf");
+            document.Save(path);
+            Compose("bob@example.com", path);
+
+            var sent = Host.Send();
+
+            Assert.Equal(1, OpenPdf(Sent(sent, "locked.pdf"), "Other1!").PageCount);
+            Assert.Empty(Dialogs.Texts);
+        }
+
         private string ZipPassword(OutlookStub.MailItem mail)
         {
             var sent = Host.Send();
