@@ -22,13 +22,7 @@ namespace evdeza.company.outlook.addin.RibbonActions
 
         private static object GetCurrentItem()
         {
-            object inspector = BindingUtil.GetProperty(OutlookApplication.GetApplication().NativeOutlookApplicationObject, "ActiveInspector");
-            object item = BindingUtil.GetProperty(inspector, "CurrentItem");
-            if (item == null)
-            {
-                item = BindingUtil.GetProperty(OutlookHelper.GetInstance().GetActiveExplorer(OutlookApplication.GetApplication().NativeOutlookApplicationObject), "ActiveInlineResponse");
-            }
-            return item;
+            return OutlookHelper.GetInstance().GetCurrentItem(OutlookApplication.GetApplication().NativeOutlookApplicationObject);
         }
 
         /// <summary>

@@ -16,9 +16,7 @@ namespace evdeza.company.outlook.addin.ui
 
         public AttachmentSettingsDlg()
         {
-            var app = OutlookApplication.GetApplication().NativeOutlookApplicationObject;
-            item = BindingUtil.GetProperty(BindingUtil.GetProperty(app, "ActiveInspector"), "CurrentItem")
-                ?? BindingUtil.GetProperty(OutlookHelper.GetInstance().GetActiveExplorer(app), "ActiveInlineResponse");
+            item = OutlookHelper.GetInstance().GetCurrentItem(OutlookApplication.GetApplication().NativeOutlookApplicationObject);
 
             Text = "Attachment Options";
             ClientSize = new Size(284, 155);

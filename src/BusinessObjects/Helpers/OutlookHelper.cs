@@ -47,6 +47,13 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
             return activeExplorer;
         }
         
+        /// <summary>The mail in the open window, else the one answered in the reading pane.</summary>
+        public object GetCurrentItem(object application)
+        {
+            object item = BindingUtil.GetProperty(BindingUtil.GetProperty(application, "ActiveInspector"), "CurrentItem");
+            return item ?? BindingUtil.GetProperty(GetActiveExplorer(application), "ActiveInlineResponse");
+        }
+
         public object GetExplorers(object application)
         {
             return BindingUtil.GetProperty(application, "Explorers");
