@@ -43,9 +43,14 @@ namespace OutlookStub
 			Invoke((string)XDocument.Parse(ExplorerXml).Root.Attribute("onLoad"), Ribbon);
 		}
 
-		public MailItem Compose(string[] to, string subject, string body, string[] attachmentFiles)
+		public MailItem Compose(string[] to, string subject, string body, string[] attachmentFiles, string html = null)
 		{
 			var mail = new MailItem(this) { Subject = subject, Body = body };
+			if (html != null)
+			{
+				mail.HTMLBody = html;
+				mail.BodyFormat = 2; // olFormatHTML
+			}
 			foreach (var address in to ?? new string[0])
 				mail.Recipients.List.Add(new Recipient { Address = address });
 			foreach (var file in attachmentFiles ?? new string[0])

@@ -2,14 +2,25 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace OutlookStub
 {
 	public static class Program
 	{
+		private static readonly ManualResetEvent Quitting = new ManualResetEvent(false);
+
 		public static void Main(string[] args)
 		{
 			int sent = Array.IndexOf(args, "--sent");
+			// Outlook goes on when the add-in throws on another thread: the error is printed and that thread waits
+			// for quit, since Mono ends the process once this handler returns.
+			AppDomain.CurrentDomain.UnhandledException += (sender, e) =>
+			{
+				Console.WriteLine("error: " + e.ExceptionObject.GetType().FullName + ": " + ((Exception)e.ExceptionObject).Message);
+				Quitting.WaitOne();
+				Environment.Exit(0);
+			};
 			var host = new Host(sent >= 0 && sent + 1 < args.Length ? args[sent + 1] : "sent");
 			host.Load();
 			Console.WriteLine("loaded: application sinks " + host.ApplicationSinks + ", inspectors sinks " + host.InspectorsSinks);
@@ -30,7 +41,8 @@ namespace OutlookStub
 							var values = Regex.Matches(arg, @"(\w+)=(.*?)(?=\s+\w+=|$)").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
 							values.TryGetValue("subject", out var subject);
 							values.TryGetValue("body", out var body);
-							var mail = host.Compose(List(values, "to"), subject, body, List(values, "attach"));
+							values.TryGetValue("html", out var html);
+							var mail = host.Compose(List(values, "to"), subject, body, List(values, "attach"), html);
 							Console.WriteLine("composed: " + mail.Attachments.Count + " attachments, ribbon invalidated " + host.Ribbon.Invalidated);
 							break;
 						case "xml":
@@ -58,6 +70,7 @@ namespace OutlookStub
 						case "quit":
 							host.Quit();
 							Console.WriteLine("quit: application sinks " + host.ApplicationSinks + ", inspectors sinks " + host.InspectorsSinks);
+							Quitting.Set();
 							return;
 						default:
 							Console.WriteLine("unknown command");
@@ -69,6 +82,7 @@ namespace OutlookStub
 					Console.WriteLine("error: " + e.GetType().FullName + ": " + e.Message);
 				}
 			}
+			Quitting.Set();
 		}
 
 		private static string[] List(System.Collections.Generic.Dictionary<string, string> values, string key)

@@ -28,7 +28,16 @@ namespace Security.Tests
             string shown = null;
             Compose();
 
-            Dialogs.Answer = form => { if (form is CurrentPasswordDlg) shown = Dialogs.Find<TextBox>(form, "passwordTextBox").Text; return false; };
+            bool fits = false;
+            Dialogs.Answer = form =>
+            {
+                if (form is CurrentPasswordDlg)
+                {
+                    fits = form.Controls.OfType<Label>().Single().Right <= form.ClientSize.Width;
+                    shown = Dialogs.Find<TextBox>(form, "passwordTextBox").Text;
+                }
+                return false;
+            };
             {
                 var sent = Host.Send();
 
@@ -38,6 +47,7 @@ namespace Security.Tests
                 Assert.EndsWith(Footer, Body(sent).TrimEnd());
                 WaitFor(() => shown != null);
                 Assert.Equal("Default1!", shown);
+                Assert.True(fits);
             }
         }
 
@@ -177,14 +187,20 @@ namespace Security.Tests
                 var body = Body(Host.Send());
 
                 Assert.Contains("Expired trial period", dialogs.All);
-                Assert.Contains(Footer, body);
-                Assert.EndsWith(Properties.UnregisteredFooterPlainText, body);
+                Assert.EndsWith(Footer + "\r\nEncrypted with an unregistered copy of Mail Encryption: https://vendor.example/#register-outlook.php", body);
             }
         }
 
-        private static class Properties
+        [Fact]
+        public void AnHtmlMailKeepsItsFormatAndGetsTheFooterBeforeTheEndOfItsBody()
         {
-            public static string UnregisteredFooterPlainText => evdeza.company.outlook.addin.Properties.Resources.UnregisteredFooterPlainText;
+            RegistryUtility.SetEncryptAttachmentsIntoOneZip(true);
+            Host.Compose(new[] { "bob@example.com" }, "Offer", null, new[] { PdfFile() }, "<html><body><p>The offer.</p></body></html>");
+
+            var body = Body(Host.Send());
+
+            Assert.StartsWith("Subject: Offer\nBodyFormat: 2\n", body);
+            Assert.EndsWith("<p>The offer.</p><br><br>" + DefaultTextsHelper.Instance.DefaultEmailFooterTextHTML + "</body></html>", body);
         }
 
         [Fact]
