@@ -86,6 +86,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 					DialogResult askFrmDialogResult = askFrm.ShowDialog();
 
 					password = Convert.ToString(askFrm.Tag);
+					askFrm.Dispose();
 
 					if (askFrmDialogResult != DialogResult.Yes || string.IsNullOrWhiteSpace(password))
 						return false;
@@ -333,17 +334,18 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 		{
 			Document doc = new Document(PageSize.Letter);
 			// iTextSharp.LGPLv2.Core leaves the stream open when the document closes, so it is closed here.
-			FileStream pdfStream = new FileStream(pdfFileName, FileMode.Create);
-			PdfWriter pdfWriter = PdfWriter.GetInstance(doc, pdfStream);
-			doc.Open();
+			using (FileStream pdfStream = new FileStream(pdfFileName, FileMode.Create))
+			{
+				PdfWriter pdfWriter = PdfWriter.GetInstance(doc, pdfStream);
+				doc.Open();
 
-			Paragraph para = new Paragraph();
-			para.SetLeading(0, 1.2f);
-			para.Add(new Chunk(text));
+				Paragraph para = new Paragraph();
+				para.SetLeading(0, 1.2f);
+				para.Add(new Chunk(text));
 
-			doc.Add(para);
-			doc.Close();
-			pdfStream.Dispose();
+				doc.Add(para);
+				doc.Close();
+			}
 
 			return true;
 		}
@@ -454,11 +456,15 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 			if (encryptBodyIntoPdf)
 			{
 				subjectAndBody = GetEmailSubjectBody(item).Item2;
-
-				SetAfterEmailBodyEvdezaText(item);
 			}
 
 			string pdfFileName = IncludeAttachmentsAsPdfAttachments(item, _containerAttachments, subjectAndBody);
+
+			// The body is replaced only once the container holds it.
+			if (encryptBodyIntoPdf)
+			{
+				SetAfterEmailBodyEvdezaText(item);
+			}
 
 			return pdfFileName;
 		}
@@ -1000,7 +1006,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 			}
 			catch (Exception exc)
 			{
-				if (exc.HResult == unchecked((int)0x80131500))   // 0x80131500
+				if (exc.HResult == unchecked((int)0x80131500) && PdfSharp.Pdf.IO.CompatiblePdfReader.HasPassword(fileName))   // 0x80131500
 				{
 					// There is no need to encrypt it, it is already enevdeza (maybe with an unknown password).
 					return;
@@ -1034,6 +1040,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects
 		{
 			using (ZipFile zip = new ZipFile())
 			{
+				zip.Encryption = EncryptionAlgorithm.WinZipAes256;
 				zip.Password = password;
 
 				foreach (AttachmentInfo attachmentInfo in containerAttachments)

@@ -10,5 +10,11 @@ namespace PdfSharp.Pdf.IO
         {
             return PdfReader.Open(path, openMode);
         }
+
+        /// <summary>True when the document asks for a password: the reader is told not to go on, so it returns no document.</summary>
+        public static bool HasPassword(string path)
+        {
+            return PdfReader.Open(path, PdfDocumentOpenMode.InformationOnly, args => args.Abort = true) == null;
+        }
     }
 }

@@ -113,6 +113,44 @@ namespace Security.Tests
             Assert.Empty(Dialogs.Texts);
         }
 
+        [Fact]
+        public void ADamagedPdfIsReportedAndNotCountedAsEncrypted()
+        {
+            RegistryUtility.SetEncryptAttachmentsWithoutContainer(true);
+            var path = PdfFile();
+            var latin1 = System.Text.Encoding.GetEncoding(28591);
+            System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(path, latin1).Replace("trailer", "trailor"), latin1);
+            Compose("bob@example.com", path);
+
+            var sent = Host.Send();
+
+            Assert.Contains("The file may be corrupted.", Dialogs.All);
+            Assert.DoesNotContain(Footer, Body(sent));
+        }
+
+        [Fact]
+        public void WhenThePdfContainerCannotBeMadeTheMailKeepsItsBody()
+        {
+            RegistryUtility.SetEncryptAttachmentsIntoOnePdf(true);
+            RegistryUtility.SetEncryptEmailBodyAsPdf(true);
+            RegistryUtility.SetIncludeCoverAsFirstPage(true);
+            var template = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(CryptEmailAttachments).Assembly.Location), "Templates", "combined-template-en.pdf");
+            System.IO.File.Move(template, template + ".away");
+            try
+            {
+                Compose();
+
+                var sent = Host.Send();
+
+                Assert.NotEmpty(Dialogs.Texts);
+                Assert.Contains("The offer body.", Body(sent));
+            }
+            finally
+            {
+                System.IO.File.Move(template + ".away", template);
+            }
+        }
+
         private string ZipPassword(OutlookStub.MailItem mail)
         {
             var sent = Host.Send();

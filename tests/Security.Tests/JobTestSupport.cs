@@ -61,6 +61,7 @@ namespace Security.Tests
             {
                 var content = new MemoryStream();
                 Assert.True(zip.ContainsEntry(entry), string.Join(",", zip.EntryFileNames));
+                Assert.Equal(Ionic.Zip.EncryptionAlgorithm.WinZipAes256, zip[entry].Encryption);
                 try { zip[entry].ExtractWithPassword(content, password); }
                 catch (Ionic.Zip.BadPasswordException) { return null; }
                 return string.Join(",", zip.EntryFileNames.OrderBy(n => n)) + ":" + content.Length;

@@ -100,8 +100,8 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
                         strAttribValue =
                             ver.MajorVersion + "." +
                             ver.MinorVersion + "." +
-                            ver.RevisionNumber + "." +
-                            ver.BuildNumber;
+                            ver.BuildNumber + "." +
+                            ver.RevisionNumber;
                         break;
                     case "System.Runtime.InteropServices.ComVisibleAttribute":
                         strAttribValue = ((ComVisibleAttribute)oAttrib).Value.ToString();

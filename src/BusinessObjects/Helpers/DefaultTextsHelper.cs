@@ -93,7 +93,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
         /// <returns>Return the converted string</returns>
         private string ConvertUrlsToLinks(string msg)
         {            
-            string regex = @"((www\.|(http|https|ftp|news|file)+\:\/\/)[&#95;.a-z0-9-]+\.[a-z0-9\/&#95;:@=.+?,##%&~-]*[^.|\'|\# |!|\(|?|,| |>|<|;|\)])";
+            string regex = @"((www\.|(http|https|ftp|news|file)+\:\/\/)[_.a-z0-9-]+\.[a-z0-9\/_:@=.+?,##%&~-]*[^.|\'|\# |!|\(|?|,| |>|<|;|\)])";
 
             System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(regex, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             return r.Replace(msg, "<a href=\"$1\" >$1</a>").Replace("href=\"www", "href=\"http://www");

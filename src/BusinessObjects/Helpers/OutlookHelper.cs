@@ -94,7 +94,11 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
                 int count = GetItemsCount(selectionItems);                
                 for (int i = 1; i <= count; i++)
                 {
-                    result.Add(GetItemByIndex(selectionItems, i));
+                    object selectedItem = GetItemByIndex(selectionItems, i);
+                    if (System.Convert.ToInt32(BindingUtil.GetProperty(selectedItem, "Class")) == (int)classType)
+                    {
+                        result.Add(selectedItem);
+                    }
                 }                
             }
             return result;

@@ -34,8 +34,9 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
             {
                 List<string> columns = new List<string>();
                 columns.Add(string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now));
-                columns.Add(item.OldPassword);
-                columns.Add(item.NewPassword);
+                // The passwords themselves are not written to the log.
+                columns.Add("********");
+                columns.Add("********");
                 columns.Add(item.Index.ToString());
                 columns.Add(item.ProjectName);
 
@@ -63,6 +64,11 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
                 if (File.Exists(Path.Combine(EvdezaEmailAppDataPath, filename)))
                 {
                     csvList = ReadFile(Path.Combine(EvdezaEmailAppDataPath, filename));
+                    if (csvList == null)
+                    {
+                        // The earlier log could not be read: it is not overwritten.
+                        return;
+                    }
                 }
                 else
                 {
@@ -114,6 +120,7 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
             catch (Exception ex)
             {
                 MessageBox.Show(string.Format("Error reading from {0}.\r\n\r\n{1}", filename, ex.Message));
+                return null;
             }
 
             return rows;
