@@ -71,7 +71,7 @@ namespace evdeza.company.outlook.addin
 
         /// <summary>
         /// Steps run in a fixed order: culture, event hooks, licence, then database. Any exception
-        /// stops the remaining steps and is swallowed, so a failure can leave later fields null.
+        /// stops the remaining steps and is shown, so a failure can leave later fields null.
         /// </summary>
         public void Initialize(object application)
         {
@@ -159,9 +159,9 @@ namespace evdeza.company.outlook.addin
             }
             catch (Exception ex)
             {
-                // Every startup failure ends here with no report, so the add-in keeps loading in a
+                // Every startup failure ends here and is shown; the add-in keeps loading in a
                 // partly set-up state.
-                ex.GetType(); // stop debugger
+                Utils.ErrorHandler.ShowError(ex);
             }
         }
 
@@ -201,6 +201,8 @@ namespace evdeza.company.outlook.addin
         /// </summary>
         public void Done()
         {
+            LocalizationSettings.Current.CultureChanged -= Current_CultureChanged;
+
             if (this._applicationEvents != null)
             {
                 this._applicationEvents.OnItemSend -= _applicationEvents_OnItemSend;

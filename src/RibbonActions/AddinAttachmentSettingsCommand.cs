@@ -16,9 +16,9 @@ namespace evdeza.company.outlook.addin.RibbonActions
 
         public override void OnAction(IRibbonControl control)
         {
-            AttachmentSettingsDlg pdlg = new AttachmentSettingsDlg();
-            if (pdlg.ShowDialog() == DialogResult.OK)
-                OutlookApplication.GetApplication()?.RibbonUI?.NativeRibbonUIObject?.InvalidateControl(ActionId);
+            using (AttachmentSettingsDlg pdlg = new AttachmentSettingsDlg())
+                if (pdlg.ShowDialog() == DialogResult.OK)
+                    OutlookApplication.GetApplication()?.RibbonUI?.NativeRibbonUIObject?.InvalidateControl(ActionId);
         }
 
         public override string GetLabel(IRibbonControl control)

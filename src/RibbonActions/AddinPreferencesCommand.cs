@@ -14,8 +14,8 @@ namespace evdeza.company.outlook.addin.RibbonActions
 
         public override void OnAction(IRibbonControl control)
         {
-            EncryptPreferencesDlg pdlg = new EncryptPreferencesDlg();
-            pdlg.ShowDialog();
+            using (EncryptPreferencesDlg pdlg = new EncryptPreferencesDlg())
+                pdlg.ShowDialog();
         }
 
         public override string GetLabel(IRibbonControl control)

@@ -14,24 +14,28 @@ namespace evdeza.company.outlook.addin.Utils
             // current user
             try
             {
-                var rootKey = Registry.CurrentUser.OpenSubKey(subKey);
-                if (rootKey != null && rootKey.GetValue("UILanguage") != null)
+                using (var rootKey = Registry.CurrentUser.OpenSubKey(subKey))
                 {
-                    resultLangCode = (int)rootKey.GetValue("UILanguage");
+                    if (rootKey != null && rootKey.GetValue("UILanguage") != null)
+                    {
+                        resultLangCode = (int)rootKey.GetValue("UILanguage");
+                    }
                 }
             }
             catch
             {
             }
-            if (resultLangCode.HasValue && resultLangCode.Value != 0)
+            if (!resultLangCode.HasValue || resultLangCode.Value == 0)
             {
                 // application language - local machine
                 try
                 {
-                    var rootKey = Registry.LocalMachine.OpenSubKey(subKey);
-                    if (rootKey != null && rootKey.GetValue("UILanguage") != null)
+                    using (var rootKey = Registry.LocalMachine.OpenSubKey(subKey))
                     {
-                        resultLangCode = (int)rootKey.GetValue("UILanguage");
+                        if (rootKey != null && rootKey.GetValue("UILanguage") != null)
+                        {
+                            resultLangCode = (int)rootKey.GetValue("UILanguage");
+                        }
                     }
                 }
                 catch

@@ -108,13 +108,14 @@ namespace evdeza.company.outlook.addin.Utils
             private static string ExceptionTraceFormat = "Exception occured in {0}.{1}";
 
             /// <summary>
-            /// All listeners are cleared first, including the default one, so passing false or an
+            /// All listeners are closed and cleared first, including the default one, so passing false or an
             /// empty path turns trace output off. An existing file is deleted so each enable starts
             /// a new log, and AutoFlush writes every line at once.
             /// </summary>
             public static void EnableTracing(bool enable, string traceFile)
             {
                 Trace.AutoFlush = true;
+                Trace.Close();
                 Trace.Listeners.Clear();
                 if (enable && !string.IsNullOrEmpty(traceFile))
                 {

@@ -25,6 +25,7 @@ namespace Security.Tests
             SQLiteDbContext.CreateDatabase(Path.Combine(Temp, "Database.sqlite"));
             var repository = new EmailPasswordMappingRepository();
             repository.CreateTable();
+            repository.Insert(new List<EmailPasswordMapping>());
             repository.Insert(new List<EmailPasswordMapping>
             {
                 new EmailPasswordMapping { Email = "@example.com", Password = "domain" },

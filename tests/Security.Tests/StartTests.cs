@@ -26,6 +26,34 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void WithoutAUserValueTheMachinesOfficeLanguageIsTaken()
+        {
+            const string office = @"Software\Microsoft\Office\16.0";
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(office + @"\Common\LanguageResources"))
+                key.SetValue("UILanguage", 1031);
+            try
+            {
+                Assert.NotNull(Host.Addin);
+
+                Assert.Equal("de", RegistryUtility.GetLanguage());
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(office);
+            }
+        }
+
+        [Fact]
+        public void AStartupStepThatFailsIsReported()
+        {
+            RegistryUtility.SetEmailToPasswordMappingsPath(Path.Combine(File("plain.txt", new byte[0]), "mappings"));
+
+            Assert.NotNull(Host.Addin);
+
+            Assert.Contains("plain.txt", Dialogs.All);
+        }
+
+        [Fact]
         public void LoadImportsTheCsvRowsWhenTheFolderHasNoDatabase()
         {
             Directory.CreateDirectory(AppData);

@@ -66,6 +66,9 @@ namespace evdeza.company.outlook.addin.DataAccess.Repositories
 
         public void Insert(List<EmailPasswordMapping> items)
         {
+            if (items.Count == 0)
+                return;
+
             using (var dbContext = new SQLiteDbContext())
             {
                 var lstStrSqls = new List<string>();
