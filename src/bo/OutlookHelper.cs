@@ -70,7 +70,9 @@ namespace evdeza.company.outlook.addin.bo
                 int count = GetItemsCount(selection);
                 for (int i = 1; i <= count; i ++)
                 {
-                    items.Add(GetItemByIndex(selection, i));
+                    object item = GetItemByIndex(selection, i);
+                    if (System.Convert.ToInt32(BindingHelper.GetProperty(item, "Class")) == (int)classType)
+                        items.Add(item);
                 }
             }
             return items;

@@ -102,8 +102,8 @@ namespace evdeza.company.outlook.addin.shared
                         System.Runtime.InteropServices.ComCompatibleVersionAttribute ccva = (System.Runtime.InteropServices.ComCompatibleVersionAttribute)attrib;
                         strBuildDate = ccva.MajorVersion + "."
                                   + ccva.MinorVersion + "."
-                                  + ccva.RevisionNumber + "."
-                                  + ccva.BuildNumber;
+                                  + ccva.BuildNumber + "."
+                                  + ccva.RevisionNumber;
                         break;
                     case "System.Runtime.InteropServices.ComVisibleAttribute":
                         strBuildDate =

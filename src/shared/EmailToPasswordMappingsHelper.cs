@@ -65,7 +65,7 @@ namespace evdeza.company.outlook.addin.shared
 
         public void SaveEmailToPasswordMappingsToCsvFile(List<List<string>> columnsListToWrite)
         {
-            if (columnsListToWrite != null && columnsListToWrite.Count > 0)
+            if (columnsListToWrite != null)
             {
                 List<List<string>> emailPasswordMappingsColumnsList = new List<List<string>>();
 
@@ -119,6 +119,9 @@ namespace evdeza.company.outlook.addin.shared
                     headerRow++;    // skip headers
                     continue;
                 }
+
+                if (contentItem.Count < 2)
+                    continue;   // an empty line or a row without a password column
 
                 EmailToPasswordMapping emailToPasswordMapping = new EmailToPasswordMapping();
 

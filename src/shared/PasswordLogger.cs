@@ -25,8 +25,9 @@ namespace evdeza.company.outlook.addin.shared
                 List<string> colums = new List<string>();
 
                 colums.Add(string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now));
-                colums.Add(logItem.OldPassword);
-                colums.Add(logItem.NewPassword);
+                // The passwords themselves are not written to the log.
+                colums.Add("********");
+                colums.Add("********");
                 colums.Add(logItem.Index.ToString());
                 colums.Add(logItem.ProjectName);
 
@@ -52,6 +53,8 @@ namespace evdeza.company.outlook.addin.shared
                 if (File.Exists(Path.Combine(EvdezaEmailAppDataPath, filename)))
                 {
                     columnsList = ReadFile(Path.Combine(EvdezaEmailAppDataPath, filename));
+                    if (columnsList == null)
+                        return;     // the earlier log could not be read: it is not overwritten
                 }
                 else
                 {
@@ -108,6 +111,7 @@ namespace evdeza.company.outlook.addin.shared
             catch (Exception x)
             {
                 System.Windows.Forms.MessageBox.Show(String.Format("Error reading from {0}.\r\n\r\n{1}", filename, x.Message));
+                return null;
             }
 
             return columnsList;

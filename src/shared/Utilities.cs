@@ -133,17 +133,17 @@ namespace evdeza.company.outlook.addin.shared
             string regLM = @"Software\Microsoft\Office\15.0\Common\LanguageResources";
             try
             {
-                RegistryKey regKey = Registry.CurrentUser.OpenSubKey(regLM);
-                if (regKey != null && regKey.GetValue("UILanguage") != null)
-                    UILanguage = (int)regKey.GetValue("UILanguage");
+                using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey(regLM))
+                    if (regKey != null && regKey.GetValue("UILanguage") != null)
+                        UILanguage = (int)regKey.GetValue("UILanguage");
             }
             catch { };
 
             try
             {
-                RegistryKey regKey = Registry.LocalMachine.OpenSubKey(regLM);
-                if (regKey != null && regKey.GetValue("UILanguage") != null)
-                    UILanguage = (int)regKey.GetValue("UILanguage");
+                using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey(regLM))
+                    if (regKey != null && regKey.GetValue("UILanguage") != null)
+                        UILanguage = (int)regKey.GetValue("UILanguage");
             }
             catch { };
 
@@ -152,17 +152,17 @@ namespace evdeza.company.outlook.addin.shared
                 regLM = @"Software\Microsoft\Office\14.0\Common\LanguageResources";
                 try
                 {
-                    RegistryKey regKey = Registry.CurrentUser.OpenSubKey(regLM);
-                    if (regKey != null && regKey.GetValue("UILanguage") != null)
-                        UILanguage = (int)regKey.GetValue("UILanguage");
+                    using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey(regLM))
+                        if (regKey != null && regKey.GetValue("UILanguage") != null)
+                            UILanguage = (int)regKey.GetValue("UILanguage");
                 }
                 catch { };
 
                 try
                 {
-                    RegistryKey regKey = Registry.LocalMachine.OpenSubKey(regLM);
-                    if (regKey != null && regKey.GetValue("UILanguage") != null)
-                        UILanguage = (int)regKey.GetValue("UILanguage");
+                    using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey(regLM))
+                        if (regKey != null && regKey.GetValue("UILanguage") != null)
+                            UILanguage = (int)regKey.GetValue("UILanguage");
                 }
                 catch { };
             }
@@ -172,17 +172,17 @@ namespace evdeza.company.outlook.addin.shared
                 regLM = @"Software\Microsoft\Office\12.0\Common\LanguageResources";
                 try
                 {
-                    RegistryKey regKey = Registry.CurrentUser.OpenSubKey(regLM);
-                    if (regKey != null && regKey.GetValue("UILanguage") != null)
-                        UILanguage = (int)regKey.GetValue("UILanguage");
+                    using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey(regLM))
+                        if (regKey != null && regKey.GetValue("UILanguage") != null)
+                            UILanguage = (int)regKey.GetValue("UILanguage");
                 }
                 catch { };
 
                 try
                 {
-                    RegistryKey regKey = Registry.LocalMachine.OpenSubKey(regLM);
-                    if (regKey != null && regKey.GetValue("UILanguage") != null)
-                        UILanguage = (int)regKey.GetValue("UILanguage");
+                    using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey(regLM))
+                        if (regKey != null && regKey.GetValue("UILanguage") != null)
+                            UILanguage = (int)regKey.GetValue("UILanguage");
                 }
                 catch { };
             }
@@ -261,7 +261,8 @@ namespace evdeza.company.outlook.addin.shared
             {
                 Trace.AutoFlush = true;
 
-                // ensure that we do not have duplicate listeners
+                // ensure that we do not have duplicate listeners, and that a prior log file is closed
+                Trace.Close();
                 Trace.Listeners.Clear();
 
                 if (enable && !string.IsNullOrEmpty (traceFile))

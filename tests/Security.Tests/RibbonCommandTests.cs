@@ -104,6 +104,19 @@ namespace Security.Tests
             Assert.Equal("bob@example.com=Bob1!", new EmailPasswordMappingRepository().GetAll().Select(m => m.Email + "=" + m.Password).Single());
             Assert.Contains("bob@example.com,Bob1!", System.IO.File.ReadAllText(Path.Combine(folder, "EmailToPasswordMappingsCsvFile.csv")));
             Assert.Equal(Path.Combine(folder, "EmailToPasswordMappingsCsvFile.csv"), EmailToPasswordMappingsHelper.Instance.EmailToPasswordMappingsCsvFileName);
+
+            Dialogs.Answer = form =>
+            {
+                if (!(form is EncryptPreferencesDlg))
+                    return false;
+                Dialogs.Find<DataGridView>(form, "mappingsDataGridView").Rows.Clear();
+                return Dialogs.Click(form, "okButton");
+            };
+
+            Host.Click("EvdezaEmailPreferencesCommand");
+
+            Assert.Empty(new EmailPasswordMappingRepository().GetAll());
+            Assert.DoesNotContain("bob@example.com", System.IO.File.ReadAllText(Path.Combine(folder, "EmailToPasswordMappingsCsvFile.csv")));
         }
 
         [Fact]

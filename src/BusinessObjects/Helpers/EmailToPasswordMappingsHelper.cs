@@ -67,30 +67,27 @@ namespace evdeza.company.outlook.addin.BusinessObjects.Helpers
         {
             if (columnsListToWrite != null)
             {
-                if (columnsListToWrite.Count > 0)
+                List<List<string>> columnsList = new List<List<string>>();
+                FileInfo fileInfo = new FileInfo(EmailToPasswordMappingsCsvFileName);
+                DirectoryInfo directory = new DirectoryInfo(fileInfo.DirectoryName);
+                if (!directory.Exists)
                 {
-                    List<List<string>> columnsList = new List<List<string>>();
-                    FileInfo fileInfo = new FileInfo(EmailToPasswordMappingsCsvFileName);
-                    DirectoryInfo directory = new DirectoryInfo(fileInfo.DirectoryName);
-                    if (!directory.Exists)
-                    {
-                        directory.Create();
-                    }
-                    if (!fileInfo.Exists)
-                    {
-                        fileInfo.Create().Dispose();
-                    }
-                    List<string> firstRowsColumns = new List<string>() { "Email", "Password" };
-                    columnsList.Add(firstRowsColumns);
-                    foreach (List<string> stringsToSave in columnsListToWrite)
-                    {
-                        if (stringsToSave != null)
-                        {
-                            columnsList.Add(stringsToSave);
-                        }
-                    }
-                    WriteFile(columnsList, EmailToPasswordMappingsCsvFileName, "sep=,", ',');
+                    directory.Create();
                 }
+                if (!fileInfo.Exists)
+                {
+                    fileInfo.Create().Dispose();
+                }
+                List<string> firstRowsColumns = new List<string>() { "Email", "Password" };
+                columnsList.Add(firstRowsColumns);
+                foreach (List<string> stringsToSave in columnsListToWrite)
+                {
+                    if (stringsToSave != null)
+                    {
+                        columnsList.Add(stringsToSave);
+                    }
+                }
+                WriteFile(columnsList, EmailToPasswordMappingsCsvFileName, "sep=,", ',');
             }
         }
 
