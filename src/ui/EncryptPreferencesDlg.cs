@@ -136,8 +136,7 @@ namespace evdeza.company.outlook.addin.ui
                     .Where(m => m.Email != "" || m.Password != "").ToList();
                 var repository = new EmailPasswordMappingRepository();
                 repository.DeleteAll();
-                if (rows.Count > 0)
-                    repository.Insert(rows);
+                repository.Insert(rows);
                 EmailToPasswordMappingsHelper.Instance.SaveEmailToPasswordMappingsToCsvFile(
                     rows.Select(m => new EmailToPasswordMapping { Email = m.Email, Password = m.Password }).ToList());
                 DialogResult = DialogResult.OK;
