@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Windows.Forms;
 using evdeza.company.outlook.addin.BusinessObjects.Helpers;
 using Xunit;
 using LicenseServerStub = OutlookStub.LicenseServerStub;
@@ -7,10 +9,28 @@ namespace Security.Tests
 {
     public class LicenseScheduleTests : AddinTest
     {
+        /// <summary>Starts the check as Outlook does, on a thread with a message loop, so its continuations run here in WaitFor and Pump.
+        /// Left to pool threads beside this thread's registry reads, a check's result was now and then never seen under Mono.</summary>
+        private static void Check()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            LicenseHelper.Instance.CheckForLicenseValidityAccordingToSchedule();
+        }
+
+        /// <summary>Runs this thread's messages for a second, so that a check that should change nothing has had the time to.</summary>
+        private static void Pump()
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+        }
+
         [Fact]
         public void FirstRunStartsTheTrial()
         {
-            LicenseHelper.Instance.CheckForLicenseValidityAccordingToSchedule();
+            Check();
 
             Assert.Equal(LicenseStatus.Pending, LicenseHelper.Instance.LicenseStatus);
             Assert.True(LicenseHelper.Instance.IsLicenseValid);
@@ -23,8 +43,8 @@ namespace Security.Tests
             LicenseHelper.Instance.LicenseStatus = LicenseStatus.Pending;
             LicenseHelper.Instance.LicenseValidityCheckDate = DateTime.Now.AddDays(-14);
 
-            LicenseHelper.Instance.CheckForLicenseValidityAccordingToSchedule();
-            System.Threading.Thread.Sleep(1000);
+            Check();
+            Pump();
 
             Assert.Equal(LicenseStatus.Pending, LicenseHelper.Instance.LicenseStatus);
         }
@@ -35,7 +55,7 @@ namespace Security.Tests
             LicenseHelper.Instance.LicenseStatus = LicenseStatus.Pending;
             LicenseHelper.Instance.LicenseValidityCheckDate = DateTime.Now.AddDays(-16);
 
-            LicenseHelper.Instance.CheckForLicenseValidityAccordingToSchedule();
+            Check();
 
             WaitFor(() => LicenseHelper.Instance.LicenseStatus == LicenseStatus.Invalid);
             WaitFor(() => LicenseHelper.Instance.LicenseValidityCheckDate.Date == DateTime.Today);
@@ -53,10 +73,10 @@ namespace Security.Tests
             LicenseServerStub.Stop();
             try
             {
-                LicenseHelper.Instance.CheckForLicenseValidityAccordingToSchedule();
+                Check();
 
                 WaitFor(() => LicenseHelper.Instance.LicenseStatus == expected);
-                System.Threading.Thread.Sleep(1000);
+                Pump();
                 Assert.Equal(expected, LicenseHelper.Instance.LicenseStatus);
                 Assert.Equal(checkDate.Date, LicenseHelper.Instance.LicenseValidityCheckDate.Date);
             }
