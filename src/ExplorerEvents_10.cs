@@ -4,7 +4,7 @@ namespace evdeza.company.outlook.addin
 {
     [ComImport]
     [Guid("0006300F-0000-0000-C000-000000000046")]
-    [TypeLibType((short)4304)]
+    [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface ExplorerEvents_10
     {
         [DispId(61447)]

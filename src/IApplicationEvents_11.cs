@@ -5,8 +5,8 @@ using System.Runtime.InteropServices;
 namespace evdeza.company.outlook.addin
 {
     [ComImport]
-    [TypeLibType((short)4304)]
-    [InterfaceType((short)2)]
+    [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [Guid("0006302C-0000-0000-C000-000000000046")]
     public interface IApplicationEvents_11
     {

@@ -5,7 +5,7 @@ namespace evdeza.company.outlook.addin
 {
     [ComImport]
     [Guid("000c0351-0000-0000-c000-000000000046")]
-    [TypeLibType((short)4304)]
+    [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface ICommandBarButtonEvents
     {
         [DispId(1)]

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace evdeza.company.outlook.addin
 {
     [ComImport]
-    [TypeLibType((short)4304)]
+    [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     [Guid("00063078-0000-0000-C000-000000000046")]
     public interface IExplorersEvents
     {

@@ -5,7 +5,7 @@ namespace evdeza.company.outlook.addin
 {
     [ComImport]
     [Guid("000C0395-0000-0000-C000-000000000046")]
-    [TypeLibType((short)4160)]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IRibbonControl
     {
         [DispId(1)]

@@ -5,7 +5,7 @@ namespace evdeza.company.outlook.addin
 {
     [ComImport]
     [Guid("0006302B-0000-0000-C000-000000000046")]
-    [TypeLibType((short)4304)]
+    [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface ItemEvents_10
     {
         [DispId(61444)]
