@@ -1,6 +1,7 @@
 using System;
 
 using evdeza.company.outlook.addin.Utils;
+using shared;
 
 namespace evdeza.company.outlook.addin
 {
@@ -14,8 +15,7 @@ namespace evdeza.company.outlook.addin
 				object customItem = BindingUtil.GetProperty(userProperties, "Item", propName);
 				if (customItem == null)
 				{
-					//olText = 1
-					customItem = BindingUtil.InvokeMethod(userProperties, "Add", propName, 1);
+					customItem = BindingUtil.InvokeMethod(userProperties, "Add", propName, (int)OlUserPropertyType.olText);
 				}
 				BindingUtil.PutProperty(customItem, "Value", value);
 			}
@@ -57,8 +57,7 @@ namespace evdeza.company.outlook.addin
 				object customItem = BindingUtil.GetProperty(userProperties, "Item", propName);
 				if (customItem == null)
 				{
-					//olYesNo = 6
-					customItem = BindingUtil.InvokeMethod(userProperties, "Add", propName, 6);
+					customItem = BindingUtil.InvokeMethod(userProperties, "Add", propName, (int)OlUserPropertyType.olYesNo);
 				}
 				BindingUtil.PutProperty(customItem, "Value", value);
 			}
@@ -94,14 +93,13 @@ namespace evdeza.company.outlook.addin
 
 		public static bool DeleteUserProperty(object outlookObject, string propName)
 		{
-			string value = string.Empty;
 			try
 			{
 				object userProperties = BindingUtil.GetProperty(outlookObject, "UserProperties");
 				object customItem = BindingUtil.GetProperty(userProperties, "Item", propName);
 				if (customItem != null)
 				{
-					object oValue = BindingUtil.InvokeMethod(customItem, "Delete");
+					BindingUtil.InvokeMethod(customItem, "Delete");
 				}
 			}
 			catch (Exception ex)
