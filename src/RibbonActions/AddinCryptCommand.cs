@@ -142,8 +142,7 @@ namespace evdeza.company.outlook.addin.RibbonActions
                 }
             }
 
-            var app = OutlookApplication.GetApplication();
-            app?.RibbonUI?.NativeRibbonUIObject?.Invalidate();
+            OutlookApplication.GetApplication()?.RibbonUI?.NativeRibbonUIObject?.Invalidate();
         }
 
         public void ShowCurrentPasswordDlgAsync(String password)
