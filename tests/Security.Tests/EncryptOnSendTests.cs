@@ -11,8 +11,8 @@ using Xunit;
 
 namespace Security.Tests
 {
-    /// <summary>Job 3: Outlook's ItemSend encrypts the attachments when the mail is to be encrypted.</summary>
-    public class EncryptOnSendTests : JobTest
+    /// <summary>Outlook's ItemSend encrypts the attachments when the mail is to be encrypted.</summary>
+    public class EncryptOnSendTests : MailTest
     {
         public EncryptOnSendTests()
         {

@@ -13,8 +13,8 @@ using Xunit;
 
 namespace Security.Tests
 {
-    /// <summary>Jobs 4–8: the ribbon's buttons, clicked in the stand-in Outlook, and the dialogs they open.</summary>
-    public class RibbonCommandTests : JobTest
+    /// <summary>The ribbon's buttons, clicked in the stand-in Outlook, and the dialogs they open.</summary>
+    public class RibbonCommandTests : MailTest
     {
         [Fact]
         public void EncryptAndSendMakesADefaultPasswordAndEncryptsTheMailOnce()

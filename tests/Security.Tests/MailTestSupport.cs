@@ -9,7 +9,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>Mails with a PDF and a text attachment, and what the sent copy holds.</summary>
-    public abstract class JobTest : AddinTest
+    public abstract class MailTest : AddinTest
     {
         protected string PdfFile()
         {
